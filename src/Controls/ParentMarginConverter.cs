@@ -1,0 +1,22 @@
+using System;
+using System.Windows.Data;
+
+namespace Starcounter.LogViewer.Controls
+{
+    [ValueConversion(typeof(bool), typeof(decimal))]
+    public class ParentMarginConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType,
+            object parameter, System.Globalization.CultureInfo culture)
+        {
+            var dVal = (double)value;
+            var retVal = (double)dVal - 20;
+            return retVal > 0 ? retVal : dVal;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return null;
+        }
+    }
+}
