@@ -253,7 +253,7 @@ namespace Starcounter.LogViewer.Controls
 
             protected override void OnInvoke()
             {
-                m_owner.OnFindNext();
+                UITask(m_owner.OnFindNext);
             }
         }
 
@@ -313,7 +313,7 @@ namespace Starcounter.LogViewer.Controls
             m_findNextCmd = new FindNextCommand(this);
             m_copy = new CopySelectedCommand(this);
 
-            m_commands = new IBaseCommand[] { m_refreshCmd, m_startCmd, m_pauseCmd, m_clearCmd , m_copy };
+            m_commands = new IBaseCommand[] { m_refreshCmd, m_startCmd, m_pauseCmd, m_clearCmd , m_copy, m_findNextCmd };
         }
 
         private void OnRefresh()
