@@ -15,7 +15,7 @@ namespace Starcounter.LogViewer
             var file = new FileInfo(logFile);
             m_watcher = LogWatcher.StartWatcher(file);
             LogTable.DataContext = m_watcher;
-            LogTable.FileSize = file.Length;
+            LogTable.FileSize = file.Exists ? file.Length : 0;
             CommandButtons.ItemsSource = LogTable.Commands;
             foreach (var command in LogTable.Commands)
                 InputBindings.Add(command.HotkeyInfo);

@@ -76,7 +76,7 @@ namespace Starcounter.LogViewer.Controls
 
         class PauseCommand : LogTableCommand
         {
-            private Visibility m_visibilty;
+            internal Visibility m_visibilty;
 
             public PauseCommand(BaseLogTable owner) : base(owner)
             {
@@ -121,7 +121,7 @@ namespace Starcounter.LogViewer.Controls
 
         class StartCommand : LogTableCommand
         {
-            private Visibility m_visibilty;
+            internal Visibility m_visibilty;
             public StartCommand(BaseLogTable owner) : base(owner)
             {
                 m_visibilty = Visibility.Collapsed;
@@ -375,6 +375,7 @@ namespace Starcounter.LogViewer.Controls
             {
                 return t.Result.Item1.Repository.Enabled = true;
             });
+            ShowStart(false);
         }
 
         private void OnPause()
@@ -383,6 +384,16 @@ namespace Starcounter.LogViewer.Controls
             {
                 return t.Result.Item1.Repository.Enabled = false;
             });
+            ShowStart(true);
+        }
+
+        // Start and Pause share one place (Index 1): only the one that can be taken is shown.
+        private void ShowStart(bool paused)
+        {
+            m_startCmd.m_visibilty = paused ? Visibility.Visible : Visibility.Collapsed;
+            m_pauseCmd.m_visibilty = paused ? Visibility.Collapsed : Visibility.Visible;
+            m_startCmd.OnPropertyChanged("Visibility");
+            m_pauseCmd.OnPropertyChanged("Visibility");
         }
 
         private void OnClearLogs()

@@ -66,7 +66,7 @@ namespace Starcounter.LogViewer.Logs
         {            
             if (_valuesAsList == null)
             {
-                var lockable = _logEntry;
+                var lockable = (object)_logEntry ?? this;
                 bool lockTaken = false;
                 try
                 {                    

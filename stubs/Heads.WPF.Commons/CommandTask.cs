@@ -1,5 +1,6 @@
 // Stand-in for the Heads.WPF.Commons command library, which no registry serves: a command whose work is a task.
 using System;
+using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -7,7 +8,7 @@ using System.Windows.Input;
 
 namespace Heads.WPF.Commons
 {
-    public abstract class CommandTask : IBaseCommand
+    public abstract class CommandTask : IBaseCommand, INotifyPropertyChanged
     {
         private readonly TaskScheduler m_uiScheduler;
         private readonly Func<object, bool> m_canExecute;
@@ -33,6 +34,16 @@ namespace Heads.WPF.Commons
         public virtual HotkeyHelper HotkeyInfo
         {
             get { return null; }
+        }
+
+        // Raised when a property such as Visibility changes, so that a button bound to it follows.
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public void OnPropertyChanged(string propertyName)
+        {
+            var handler = PropertyChanged;
+            if (handler != null)
+                handler(this, new PropertyChangedEventArgs(propertyName));
         }
 
         public event EventHandler CanExecuteChanged

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Sc.Tools.Logging;
+using Starcounter.LogViewer.Controls;
 using Starcounter.LogViewer.Logs;
 using Xunit;
 
@@ -62,6 +63,15 @@ namespace Starcounter.LogViewer.Tests
             var entry = Entry("started");
             entry.UserName = null;
             Assert.Equal(String.Empty, new LogEntryWrapper(entry)[(int)LogEntryWrapper.Columns.UserName]);
+        }
+
+        [Fact]
+        public void DebugEntryWithoutLogEntryListsItsValues()
+        {
+            var wrapper = new DebugLogEntryWrapper();
+
+            Assert.Equal(10, wrapper.Count);
+            Assert.Equal("Critical", wrapper[(int)LogEntryWrapper.Columns.Type]);
         }
 
         [Fact]
