@@ -76,11 +76,11 @@ namespace Starcounter.LogViewer.Controls
 
         class PauseCommand : LogTableCommand
         {
-            internal Visibility m_visibilty;
+            internal Visibility m_visibility;
 
             public PauseCommand(BaseLogTable owner) : base(owner)
             {
-                m_visibilty = Visibility.Visible;
+                m_visibility = Visibility.Visible;
             }
 
             public override int Index
@@ -94,7 +94,7 @@ namespace Starcounter.LogViewer.Controls
             {
                 get
                 {
-                    return m_visibilty;
+                    return m_visibility;
                 }
             }
             public override string Header
@@ -121,10 +121,10 @@ namespace Starcounter.LogViewer.Controls
 
         class StartCommand : LogTableCommand
         {
-            internal Visibility m_visibilty;
+            internal Visibility m_visibility;
             public StartCommand(BaseLogTable owner) : base(owner)
             {
-                m_visibilty = Visibility.Collapsed;
+                m_visibility = Visibility.Collapsed;
             }
 
             public override int Index
@@ -138,7 +138,7 @@ namespace Starcounter.LogViewer.Controls
             {
                 get
                 {
-                    return m_visibilty;
+                    return m_visibility;
                 }
             }
             public override string Header
@@ -390,8 +390,8 @@ namespace Starcounter.LogViewer.Controls
         // Start and Pause share one place (Index 1): only the one that can be taken is shown.
         private void ShowStart(bool paused)
         {
-            m_startCmd.m_visibilty = paused ? Visibility.Visible : Visibility.Collapsed;
-            m_pauseCmd.m_visibilty = paused ? Visibility.Collapsed : Visibility.Visible;
+            m_startCmd.m_visibility = paused ? Visibility.Visible : Visibility.Collapsed;
+            m_pauseCmd.m_visibility = paused ? Visibility.Collapsed : Visibility.Visible;
             m_startCmd.OnPropertyChanged("Visibility");
             m_pauseCmd.OnPropertyChanged("Visibility");
         }
