@@ -338,7 +338,7 @@ namespace Starcounter.LogViewer.Controls
         protected void CheckBox_Checked(object sender, RoutedEventArgs e)
         {
             var cb = (CheckBox)sender;
-            var type = GetType(cb);
+            var type = GetEntryType(cb);
             _filter[type] = cb.IsChecked.Value;
             RefreshItems();
             e.Handled = true;
@@ -349,12 +349,12 @@ namespace Starcounter.LogViewer.Controls
             var grid = GetGrid();
             if (null != grid)
             {
-                var itemsAreViewable = grid.Items;
-                var filter = itemsAreViewable.Filter;
+                var items = grid.Items;
+                var filter = items.Filter;
                 if (filter == null)
                     filter = _filter.IsVisible;
-                itemsAreViewable.Filter = null; // Force CollectionChanged. Is there a better way?
-                itemsAreViewable.Filter = filter;
+                items.Filter = null; // Force CollectionChanged. Is there a better way?
+                items.Filter = filter;
             }
         }
 
@@ -363,7 +363,7 @@ namespace Starcounter.LogViewer.Controls
             throw new NotImplementedException();
         }
 
-        private EntryType GetType(CheckBox cb)
+        private EntryType GetEntryType(CheckBox cb)
         {
             string typeName = cb.Name.Substring(0, cb.Name.Length - 3);
             return (EntryType)Enum.Parse(typeof(EntryType), typeName);
@@ -411,7 +411,7 @@ namespace Starcounter.LogViewer.Controls
                 Clipboard.SetText(item.ToString());
         }
 
-        protected void OnListBoxMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        protected void OnGridMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             var grid = (Selector)sender;
             var item = (LogEntryWrapper)grid.SelectedItem;
