@@ -3,14 +3,14 @@ using System.Windows.Data;
 
 namespace Starcounter.LogViewer.Controls
 {
-    [ValueConversion(typeof(bool), typeof(decimal))]
+    [ValueConversion(typeof(double), typeof(double))]
     public class ParentMarginConverter : IValueConverter
     {
         public object Convert(object value, Type targetType,
             object parameter, System.Globalization.CultureInfo culture)
         {
             var dVal = (double)value;
-            var retVal = (double)dVal - 20;
+            var retVal = dVal - 20;
             return retVal > 0 ? retVal : dVal;
         }
 

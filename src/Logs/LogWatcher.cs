@@ -41,11 +41,11 @@ namespace Starcounter.LogViewer.Logs
 
                 try
                 {
-                    this._dispatcher.Invoke((Action)(() =>
+                    this._dispatcher.Invoke(() =>
                     {
                         // Inst to the correct location
                         _logEntries.Insert(0, logWrapper);
-                    }));
+                    });
                 }
                 catch (Exception)
                 {
@@ -57,10 +57,10 @@ namespace Starcounter.LogViewer.Logs
 
         internal void Clear()
         {
-            this._dispatcher.Invoke((Action)(() =>
+            this._dispatcher.Invoke(() =>
             {
                 this._logEntries.Clear();
-            }));
+            });
         }
     }
 
