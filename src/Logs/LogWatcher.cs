@@ -43,13 +43,13 @@ namespace Starcounter.LogViewer.Logs
                 {
                     this._dispatcher.Invoke(() =>
                     {
-                        // Inst to the correct location
+                        // Insert at the correct location
                         _logEntries.Insert(0, logWrapper);
                     });
                 }
                 catch (Exception)
                 {
-                    // Just ignore, it could be a errornes situation
+                    // Just ignore, it could be an erroneous situation
                 }
             }
             return logWrapper;
@@ -123,7 +123,7 @@ namespace Starcounter.LogViewer.Logs
             LogWatcher watcher = (LogWatcher)args[1];
             LogRepository repository = (LogRepository)args[2];
             LogEntry logEntry;
-            // Pollongwait for changes in the log and update the log-entries
+            // Poll and wait for changes in the log and update the log-entries
             while (true)
             {
                 logEntry = null;
